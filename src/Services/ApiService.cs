@@ -12,7 +12,7 @@ public class ApiService
 {
     private readonly HttpClient _httpClient;
     private readonly JsonSerializerOptions _jsonOptions;
-    private readonly string _baseUrl = "https://app.example/api";
+    private readonly string _baseUrl = Environment.GetEnvironmentVariable("RALVIVAN_API_URL") ?? "https://app.example/api";
 
     public ApiService()
     {

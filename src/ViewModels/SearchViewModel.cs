@@ -242,6 +242,17 @@ namespace RalviVan.ViewModels
             }
         }
 
+        /// <summary>
+        /// Ends the token on the server, then clears the stored session whatever the server said.
+        /// </summary>
+        [RelayCommand]
+        private async Task Logout()
+        {
+            await _apiService.LogoutAsync(_authService.GetToken() ?? string.Empty);
+            _authService.ClearAuthData();
+            await Shell.Current.GoToAsync("//LoginPage");
+        }
+
         [RelayCommand]
         private async Task ViewProfile(Profile profile)
         {

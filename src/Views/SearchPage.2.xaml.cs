@@ -5,13 +5,12 @@ using global::System;
 
 public partial class SearchPage : ContentPage
 {
-	public SearchPage()
+	public SearchPage(SearchViewModel viewModel)
 	{
 		InitializeComponent();
-		// This replaces any content built by InitializeComponent, so the page shows only the
-		// layout built in code. Every binding below resolves against the page's BindingContext,
-		// which this constructor never sets.
-		Content = BuildLayout();
+		// The page shows the layout built by InitializeComponent; BuildLayout's is not used. Every
+		// binding resolves against the view model set here as the page's BindingContext.
+		BindingContext = viewModel;
     }
 
 	private View BuildLayout()

@@ -33,6 +33,9 @@ public partial class SearchPage : ContentPage
 		}
 
 		Title = "Search Profiles";
+		var logoutItem = new ToolbarItem { Text = "Logout" };
+		logoutItem.SetBinding(MenuItem.CommandProperty, new Binding("LogoutCommand"));
+		ToolbarItems.Add(logoutItem);
 		BackgroundColor = Color.FromArgb("#FFF5F5");
 
 		var rootGrid = new Grid

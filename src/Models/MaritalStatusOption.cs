@@ -1,0 +1,15 @@
+namespace RalviVan.Models;
+
+public class MaritalStatusOption
+{
+    public string Id { get; set; } = string.Empty;
+    public string DisplayName { get; set; } = string.Empty;
+
+    /// <summary>
+    /// Pickers and lists show DisplayName through ToString.
+    /// </summary>
+    public override string ToString()
+    {
+        return DisplayName;
+    }
+}
