@@ -22,7 +22,6 @@ public sealed class ApiServerFixture : IAsyncLifetime
         _server = ApiServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
         await _server.StartAsync();
         ApiUrl = _server.Urls.First() + "/api";
-        Environment.SetEnvironmentVariable("RALVIVAN_API_URL", ApiUrl);
     }
 
     public async Task DisposeAsync() => await _server.DisposeAsync();

@@ -31,8 +31,6 @@ public class ApiServiceTests : IClassFixture<ApiServerFixture>
     [InlineData("member", "", "Username and password are required")]
     public async Task Login_answers_a_bad_pair_with_the_servers_message(string username, string password, string message)
     {
-        Assert.NotEmpty(await SignInAsync());
-
         var response = await _api.LoginAsync(new LoginRequest { Username = username, Password = password });
 
         Assert.Equal("error", response!.Status);

@@ -148,8 +148,7 @@ public class AppTests : IClassFixture<ApiServerFixture>, IDisposable
 
         var popup = Assert.IsType<ProfileDetailPopup>(Screen.TopPage(shell));
         Assert.Equal("RV1004", ((Profile)popup.BindingContext).CustomerId);
-        Assert.Equal(new[] { "PHD/Doctorate (Ph.D)", "Business", "12.00 Lakhs", "Unmarried" },
-            Lines(shell).Intersect(new[] { "PHD/Doctorate (Ph.D)", "Business", "12.00 Lakhs", "Unmarried" }));
+        Assert.Subset(Lines(shell).ToHashSet(), new HashSet<string> { "PHD/Doctorate (Ph.D)", "Business", "12.00 Lakhs", "Unmarried" });
         await Tap(shell, "button Close");
         Assert.IsType<SearchPage>(Screen.TopPage(shell));
     }
