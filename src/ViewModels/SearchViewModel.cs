@@ -121,13 +121,15 @@ namespace RalviVan.ViewModels
         [RelayCommand]
         private async Task LoadProfiles()
         {
-            // Drops overlapping calls, so a page change made while a load is in flight moves
-            // CurrentPage without fetching that page.
+            // Drops overlapping calls; the page commands change no page while a load is in flight.
             if (IsBusy) return;
 
             // Ensure user is authenticated before proceeding
             if (!await EnsureAuthenticatedAsync())
+            {
+                IsRefreshing = false;
                 return;
+            }
 
             IsBusy = true;
             ErrorMessage = string.Empty;
@@ -204,6 +206,9 @@ namespace RalviVan.ViewModels
         [RelayCommand]
         private async Task Refresh()
         {
+            // A pull during a load is left to that load, which clears the indicator when it ends.
+            if (IsBusy) return;
+
             // Set before loading so the pull-to-refresh indicator stays on; LoadProfiles clears it
             // when it finishes.
             IsRefreshing = true;
@@ -224,7 +229,7 @@ namespace RalviVan.ViewModels
         private async Task NextPage()
         {
             // TotalPages is 0 until a load succeeds, so this does nothing before the first result.
-            if (CurrentPage < TotalPages)
+            if (CurrentPage < TotalPages && !IsBusy)
             {
                 CurrentPage++;
                 await LoadProfiles();
@@ -235,7 +240,7 @@ namespace RalviVan.ViewModels
         private async Task PreviousPage()
         {
             // Page numbers start at 1, so the first page has no previous page.
-            if (CurrentPage > 1)
+            if (CurrentPage > 1 && !IsBusy)
             {
                 CurrentPage--;
                 await LoadProfiles();

@@ -87,6 +87,13 @@ public class AppTests : IClassFixture<ApiServerFixture>, IDisposable
         await Tap(shell, "button < Prev");
         Assert.Equal("RV1001", Rows(shell)[0]);
 
+        // Next tapped while a search is still loading: the page shown and its number agree.
+        var next = Control(shell, "button Next >");
+        var search = Tap(shell, "button SEARCH");
+        await Screen.Tap(next);
+        await search;
+        Assert.Contains(Rows(shell)[0] == "RV1001" ? "Page 1 / 3" : "Page 2 / 3", Lines(shell));
+
         ((Picker)Control(shell, "picker Select: - [0 Male")).SelectedIndex = 1;
         ((Picker)Control(shell, "picker Select: - [0 Unmarried")).SelectedIndex = 0;
         ((Entry)Control(shell, "entry Min")).Text = "25";
