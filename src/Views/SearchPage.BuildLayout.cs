@@ -1,7 +1,6 @@
 namespace RalviVan.Views;
 
 using RalviVan.ViewModels;
-using global::System;
 
 public partial class SearchPage : ContentPage
 {
