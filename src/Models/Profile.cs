@@ -48,7 +48,7 @@ public class Profile
     // Computed properties for display
     [JsonIgnore]
     public string ImageSource => !string.IsNullOrEmpty(ImageBase64) 
-        ? $"{ImageBase64}" 
+        ? ImageBase64
         : !string.IsNullOrEmpty(ImageName) 
             ? $"https://app.example/uploads/profiles/{ImageName}"
             : "https://app.example/uploads/profiles/default.png";

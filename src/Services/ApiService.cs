@@ -88,7 +88,7 @@ public class ApiService
             return new ApiResponse<LoginResponseData>
             {
                 Status = "error",
-                Message = $"Network error: Unable to connect to server. Please check your internet connection."
+                Message = "Network error: Unable to connect to server. Please check your internet connection."
             };
         }
         catch (Exception ex)
@@ -159,7 +159,7 @@ public class ApiService
             return new ApiResponse<SearchResponseData>
             {
                 Status = "error",
-                Message = $"Network error: Unable to connect to server."
+                Message = "Network error: Unable to connect to server."
             };
         }
         catch (Exception ex)

@@ -154,8 +154,8 @@ namespace RalviVan.ViewModels
                 {
                     GenderId = SelectedGenderOption?.Id,
                     MaritalStatusId = SelectedMaritalStatusOption?.Id,
-                    MinAge = !string.IsNullOrWhiteSpace(MinAgeText) && int.TryParse(MinAgeText, out var minAgeValue) ? minAgeValue : (int?)null,
-                    MaxAge = !string.IsNullOrWhiteSpace(MaxAgeText) && int.TryParse(MaxAgeText, out var maxAgeValue) ? maxAgeValue : (int?)null,
+                    MinAge = !string.IsNullOrWhiteSpace(MinAgeText) && int.TryParse(MinAgeText, out var minAgeValue) ? minAgeValue : null,
+                    MaxAge = !string.IsNullOrWhiteSpace(MaxAgeText) && int.TryParse(MaxAgeText, out var maxAgeValue) ? maxAgeValue : null,
                     MinQualification = SelectedMinQualificationOption?.Id,
                     MaxQualification = SelectedMaxQualificationOption?.Id,
                     OccupationId = SelectedOccupationOption?.Id,
