@@ -10,12 +10,12 @@ using RalviVan.Views;
 
 namespace RalviVan.ViewModels
 {
+    /// <summary>
+    /// Search results and paging for the signed-in member; every request carries the token from
+    /// the auth service and asks for ten profiles per page.
+    /// </summary>
     public partial class SearchViewModel : BaseViewModel
     {
-        /// <summary>
-        /// Search results and paging for the signed-in member; every request carries the token from
-        /// the auth service and asks for ten profiles per page.
-        /// </summary>
         private readonly ApiService _apiService;
 
         [ObservableProperty]
